@@ -1,0 +1,60 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections.Generic;
+
+public class SVPicker : MonoBehaviour
+{
+    List<Color> colors = new List<Color>(); 
+    // Use this for initialization
+
+    RectTransform rect;
+    Texture2D _text;
+    /// <summary>
+    /// Runs in Awake so the texture is ready before ColorPicker first repaints it.
+    /// </summary>
+    void Awake ()
+    {
+        rect = transform.GetComponent<RectTransform>();
+        RawImage rawImage = transform.GetComponent<RawImage>();
+        Image uiImage = transform.GetComponent<Image>();
+        _text = (rawImage?.texture) as Texture2D;
+        _text = _text ?? uiImage?.sprite.texture; 
+    }
+
+    public void OnColorChanged(Color c)
+    {
+        // SetPixels needs exactly as many colours as the texture has pixels.
+        _text.SetPixels(CalcArrayColor(c));
+        _text.Apply();
+    }
+
+    /// <summary>
+    /// Builds width×width pixels. Column j goes from white to endColor, and row i scales that from
+    /// black up to full. For example, width 256 gives steps of 1/255.
+    /// </summary>
+    private Color[] CalcArrayColor(Color endColor)
+    {
+        float width = rect.rect.width;
+        List<Color> colors = new List<Color>();
+        List<Color> whiteToColors = new List<Color>();
+        Color whiteToColor = (endColor - Color.white) / (width-1);
+        Color curColorValue = (Color.white - Color.black) / (width - 1);
+        for (int i = 0; i < width; i++)
+        {
+            whiteToColors.Add(Color.white + whiteToColor * i);
+        }
+
+        for (int i = 0; i < width; i++)
+        {
+            for (int j = 0; j < width; j++)
+            {
+                curColorValue = (whiteToColors[j] - Color.black) / (width - 1);
+                var curColor = Color.black + curColorValue * i;
+                // Subtracting black from white also cancels alpha, so it is forced back to opaque.
+                curColor.a = 1;
+                colors.Add(curColor);
+            }
+        }
+        return colors.ToArray();
+    }
+}
