@@ -71,7 +71,7 @@ public class ClothesMenuOne : MonoBehaviour
         else if (part == "MID")
         {
             mid.isOn = true;
-            menuTwo.Init("UP", allClothes.FindAll(md => md.Tag == 2), clothesSelect);
+            menuTwo.Init("MID", allClothes.FindAll(md => md.Tag == 2), clothesSelect);
         }
         else if (part == "DOWN")
         {

@@ -2,6 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
+namespace zenmevo.follows { }
+
 
 /// <summary>
 /// Powers of two, so the types combine; Default sets all six bits.

@@ -112,7 +112,7 @@ public class NodeTree : MonoBehaviour
             rtFollow.beFollow = maskBeF;
             maskBeF.follow = rtFollow;
             rtFollow.followType = FollowType.Color;
-            alphaFollow.followType = FollowType.Transform;
+            alphaFollow.followType = FollowType.Trans;
             // texPath and oriTexPath start equal, so Part.Changed stays false until the pattern is
             // swapped.
             alphaBeF2.texPath = Common.Instance.AlphaTex;
