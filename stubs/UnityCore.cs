@@ -22,7 +22,7 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
 
-        public static void Destroy(Object o) => Engine.pendingDestroy.Add(o is Component c && !(o is Transform) ? c : (o as Component)?.gameObject ?? o);
+        public static void Destroy(Object o) => Engine.pendingDestroy.Add(o is Transform t ? t.gameObject : o);
 
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
@@ -262,6 +262,7 @@ namespace UnityEngine
                 }
                 else if (o is Component c) { Kill(c); c.gameObject.components.Remove(c); }
             }
+            gameObjects.RemoveAll(g => g.destroyed);
             Input.EndFrame();
         }
 
