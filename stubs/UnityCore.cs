@@ -285,7 +285,9 @@ namespace UnityEngine
                     m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, Type.EmptyTypes);
                 methods[key] = m;
             }
-            m?.Invoke(b, null);
+            // Like the engine, an exception in one callback is logged and the frame goes on.
+            try { m?.Invoke(b, null); }
+            catch (TargetInvocationException e) { Console.WriteLine($"exception in {b.GetType().Name}.{method}: {e.InnerException}"); }
         }
     }
 
