@@ -328,7 +328,12 @@ namespace UnityEngine
 
         public Matrix4x4 localToWorldMatrix =>
             (parent_ == null ? Matrix4x4.identity : parent_.localToWorldMatrix) * Matrix4x4.TRS(localPosition, localRotation, localScale);
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+        // Undoes each level in turn; a zero scale axis maps to 0 instead of making the whole matrix singular.
+        public Matrix4x4 worldToLocalMatrix =>
+            Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Inv(localScale.x), Inv(localScale.y), Inv(localScale.z))) *
+            Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), Vector3.one) * Matrix4x4.TRS(-localPosition, Quaternion.identity, Vector3.one) *
+            (parent_ == null ? Matrix4x4.identity : parent_.worldToLocalMatrix);
+        static float Inv(float v) => v == 0 ? 0 : 1 / v;
         public Vector3 position
         {
             get => parent_ == null ? localPosition : parent_.localToWorldMatrix.MultiplyPoint(localPosition);
