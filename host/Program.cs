@@ -13,7 +13,7 @@ public static class Program
 {
     const string Help = @"commands:
   click <control>            button or toggle: yes no cancel UP MID DOWN tog_move tog_rotate tog_scale tog_color
-                             btn_edit btn_upload btn_reset btn_save btn_import btn_export btn_quit
+                             btn_edit btn_upload btn_reset btn_default btn_save btn_import btn_export btn_quit
   garment <name>             click a garment in menu two
   yes | no | cancel          answer the pop-up
   mouse <x> <y>              move the mouse (screen 1024x768, origin bottom left)
@@ -63,7 +63,7 @@ public static class Program
             case "yes": case "no": case "cancel": Click(s, a[0]); break;
             case "click": Click(s, a[1]); break;
             case "garment":
-                var item = s.menuTwo.GetComponentsInChildren<MenuTwoItem>().FirstOrDefault(i => i.Clothes != null && i.Clothes.Name == a[1]);
+                var item = s.menuTwo.root.GetComponentsInChildren<MenuTwoItem>().FirstOrDefault(i => i.Clothes != null && i.Clothes.Name == a[1]);
                 if (item == null) throw new Exception("no garment " + a[1] + " in menu two");
                 item.button.onClick.Invoke();
                 break;

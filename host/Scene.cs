@@ -35,8 +35,9 @@ public class Scene
     public Scene()
     {
         Engine.Reset();
-        // A new program run: the project's static events start empty.
+        // A new program run: the project's static events and quit flag start afresh.
         foreach (var f in typeof(EventCenter).GetFields(BindingFlags.Public | BindingFlags.Static)) f.SetValue(null, null);
+        typeof(UIManager).GetField("isQuit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
 
         var vcNew = Make<CinemachineVirtualCamera>("VC_New").gameObject;
         var vcEdit = Make<CinemachineVirtualCamera>("VC_Edit").gameObject;
@@ -180,6 +181,7 @@ public class Scene
         ui.btnSave.interactable = ui.btnExportPng.interactable = false;
         Button("btn_upload", null, ui.OnUpLoadImage);
         Button("btn_reset", null, ui.ResetPart);
+        Button("btn_default", null, ui.Reset);
         Button("btn_import", null, ui.ImportMemory);
         Button("btn_quit", null, ui.OnAppQuit);
         menuTwo.editBtn = Button("btn_edit", menuTwo.root.transform, ui.OnEdit);
