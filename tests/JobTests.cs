@@ -85,7 +85,7 @@ public class JobTests
         Assert.Equal(new[] { "part_body", "part_collar", "part_sleeve" }, s.nodeTree.uiEditorRoot.GetComponentsInChildren<Part>().Select(p => p.name));
         Assert.True(s.ui.btnSave.interactable && s.ui.btnExportPng.interactable);
         Assert.Equal(-3, s.modelGenerater.modelRoot.localPosition.x, 2);
-        Assert.Contains("VC_Edit on", Type("cam show Edit"));
+        Assert.True(Engine.Roots.First(g => g.name == "VC_Edit").activeSelf);
         Type("click UP", "no", "wait 1");
         Assert.False(s.texUI.activeSelf || s.ui.btnSave.interactable);
         Assert.Equal(0, s.nodeTree.uiEditorRoot.childCount);
