@@ -47,14 +47,14 @@ public static class Program
         {
             var a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (a.Length == 0) continue;
-            try { Do(s, a, line.Trim()); }
+            try { Do(s, a); }
             catch (Exception e) { Console.WriteLine("error: " + e.Message); }
             Engine.Frame();
             Console.WriteLine(State(s));
         }
     }
 
-    static void Do(Scene s, string[] a, string line)
+    static void Do(Scene s, string[] a)
     {
         float F(int i) => float.Parse(a[i], System.Globalization.CultureInfo.InvariantCulture);
         switch (a[0])
@@ -78,7 +78,7 @@ public static class Program
             case "drag": DragTo(s, a[1], new Vector2(F(2), F(3)), new Vector2(F(4), F(5))); break;
             case "type":
                 var f = Control(s, a[1]);
-                var text = line.Substring(line.IndexOf(a[1], 5) + a[1].Length).Trim();
+                var text = string.Join(" ", a.Skip(2));
                 if (f is InputField uf) { uf.text = text; uf.onSubmit.Invoke(text); uf.onEndEdit.Invoke(text); }
                 else if (f is TMP_InputField tf) { tf.text = text; tf.onSubmit.Invoke(text); tf.onEndEdit.Invoke(text); }
                 else throw new Exception(a[1] + " is not a field");
@@ -134,7 +134,8 @@ public static class Program
 
     static void Send<T>(GameObject go, Action<T> handle)
     {
-        foreach (var h in go.GetComponentsInChildren<T>().Where(h => ((Component)(object)h).gameObject == go)) handle(h);
+        var h = go.GetComponent<T>();
+        if (h != null) handle(h);
     }
 
     // A drag as the event system delivers it: down, begin, steps with a frame between, end, up.

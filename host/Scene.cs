@@ -13,17 +13,14 @@ using UnityEngine.UI;
 public class Scene
 {
     public UIManager ui;
-    public ClothesMenuOne menuOne;
     public ClothesMenuTwo menuTwo;
     public NodeTree nodeTree;
     public ModelGenerater modelGenerater;
     public ColorPicker colorPicker;
     public ColorCircle marker;
-    public RayCheck rayCheck;
     public PointClick pointClick;
     public Drag drag;
     public Pen pen;
-    public VirtualCamera virtualCamera;
     public UITips tips;
     public UIPopPanel popPanel;
     public RenderQueueSetting renderQueue;
@@ -42,7 +39,7 @@ public class Scene
         var vcNew = Make<CinemachineVirtualCamera>("VC_New").gameObject;
         var vcEdit = Make<CinemachineVirtualCamera>("VC_Edit").gameObject;
         vcEdit.SetActive(false);
-        virtualCamera = Make<VirtualCamera>("VirtualCamera");
+        var virtualCamera = Make<VirtualCamera>("VirtualCamera");
         SetPrivate(virtualCamera, "m_VCNew", vcNew);
         SetPrivate(virtualCamera, "m_VCEdit", vcEdit);
 
@@ -69,7 +66,7 @@ public class Scene
         var planeBg = new GameObject("PlaneBg") { layer = LayerMask.NameToLayer("3DModel") };
         planeBg.transform.localPosition = new Vector3(0, 0, 5);
         planeBg.AddComponent<BoxCollider>().size = new Vector3(100, 100, 0.1f);
-        rayCheck = modelCamera.gameObject.AddComponent<RayCheck>();
+        var rayCheck = modelCamera.gameObject.AddComponent<RayCheck>();
         drag = Make<Drag>("ModelDrag");
         drag.modelHe = drag.modelColloder = modelRoot.transform;
 
@@ -118,7 +115,7 @@ public class Scene
         item.title = UI("Title", template, 0, -40, 64, 16).gameObject.AddComponent<Text>();
         item.selected = UI("Selected", template, 0, 0, 64, 64).gameObject;
         menuTwo.itemTemplate = template.gameObject;
-        menuOne = Make<ClothesMenuOne>("ClothesMenuOne");
+        var menuOne = Make<ClothesMenuOne>("ClothesMenuOne");
         menuOne.menuTwo = menuTwo;
         var group = menuOne.gameObject.AddComponent<ToggleGroup>();
         menuOne.up = Toggle("UP", group, menuOne.OnToggleChanged);
@@ -128,15 +125,15 @@ public class Scene
         // Pickers.
         var rotatePicker = Make<RotatePicker>("RotatePicker");
         rotatePicker.root = rotatePicker.gameObject;
-        rotatePicker.xInput = Field<InputField>("rot_x", rotatePicker.transform);
-        rotatePicker.yInput = Field<InputField>("rot_y", rotatePicker.transform);
-        rotatePicker.zInput = Field<TMP_InputField>("rot_z", rotatePicker.transform);
+        rotatePicker.xInput = Control<InputField>("rot_x", rotatePicker.transform);
+        rotatePicker.yInput = Control<InputField>("rot_y", rotatePicker.transform);
+        rotatePicker.zInput = Control<TMP_InputField>("rot_z", rotatePicker.transform);
         rotatePicker.gameObject.SetActive(false);
         var scalePicker = Make<ScalePicker>("ScalePicker");
         scalePicker.root = scalePicker.gameObject;
-        scalePicker.xInput = Field<TMP_InputField>("scale_x", scalePicker.transform);
-        scalePicker.yInput = Field<TMP_InputField>("scale_y", scalePicker.transform);
-        scalePicker.zInput = Field<InputField>("scale_z", scalePicker.transform);
+        scalePicker.xInput = Control<TMP_InputField>("scale_x", scalePicker.transform);
+        scalePicker.yInput = Control<TMP_InputField>("scale_y", scalePicker.transform);
+        scalePicker.zInput = Control<InputField>("scale_z", scalePicker.transform);
         scalePicker.gameObject.SetActive(false);
         colorPicker = UI("ColorPicker", null, 120, 640, 128, 128).gameObject.AddComponent<ColorPicker>();
         colorPicker.root = colorPicker.gameObject;
@@ -154,7 +151,7 @@ public class Scene
         marker.width = marker.height = 64;
         marker.getPos += pos => Debug.Log($"marker at {pos}");
         colorPicker.svThumb = svThumb.gameObject;
-        colorPicker.hex = Field<TMP_InputField>("hex", colorPicker.transform);
+        colorPicker.hex = Control<TMP_InputField>("hex", colorPicker.transform);
         colorPicker.pickColor = UI("PickColor", colorPicker.transform, 80, 0, 24, 24).gameObject.AddComponent<Image>();
         colorPicker.gameObject.SetActive(false);
 
@@ -205,22 +202,20 @@ public class Scene
 
     Button Button(string name, Transform parent, System.Action onClick)
     {
-        var b = UI(name, parent, 0, 0, 80, 24).gameObject.AddComponent<Button>();
+        var b = Control<Button>(name, parent);
         b.onClick.AddListener(onClick);
-        controls[name] = b;
         return b;
     }
 
     Toggle Toggle(string name, ToggleGroup group, System.Action<Toggle> onChanged)
     {
-        var t = UI(name, null, 0, 0, 80, 24).gameObject.AddComponent<Toggle>();
+        var t = Control<Toggle>(name, null);
         t.group = group;
         t.onValueChanged.AddListener(_ => onChanged(t));
-        controls[name] = t;
         return t;
     }
 
-    T Field<T>(string name, Transform parent) where T : Selectable
+    T Control<T>(string name, Transform parent) where T : Selectable
     {
         var f = UI(name, parent, 0, 0, 80, 24).gameObject.AddComponent<T>();
         controls[name] = f;
