@@ -18,7 +18,8 @@ public class FindCenter : MonoBehaviour
 	public int perStepLength = 1;
 	/// <summary>
 	/// Returns the alpha-weighted centroid in pixels, with rows counted bottom to top as GetPixels
-	/// orders them, offset by half the width. A fully transparent texture gives total 0 and NaN.
+	/// orders them, offset by half the width and height. A fully transparent texture gives total 0
+	/// and NaN.
 	/// Example: opaque pixels at (0,0) and (2,0) on a 4x4 texture give centroid (1,0), returned as
 	/// (-1,-2).
 	/// </summary>
@@ -43,7 +44,7 @@ public class FindCenter : MonoBehaviour
 		float position_x = total_x / total;
 		float position_y = total_y / total;
 		Debug.Log(string.Format("{0} {1}", position_x, position_y));
-		return new Vector2(position_x - tex.width / 2, position_y - tex.width / 2);
+		return new Vector2(position_x - tex.width / 2, position_y - tex.height / 2);
 	}
 
 	/// <summary>
@@ -69,8 +70,9 @@ public class FindCenter : MonoBehaviour
 			Array.Copy(colors, i * tex.width, cs, 0, tex.width);
 			lists.Add(cs.ToList());
 		}
-		// Integer division: width 1024 with step 256 gives 4. A width below step gives 0, and
-		// every sample then reads pixel (0,0).
+		// Integer division: width 1024 with step 256 gives 4. A width below step samples every
+		// pixel instead.
+		if (tex.width < step) step = tex.width;
 		perStepLength = Mathf.FloorToInt(tex.width / step);
 		List<Vector3> temps = new List<Vector3>();
 		for (int i = 0; i < step; i++)
@@ -117,9 +119,10 @@ public class FindCenter : MonoBehaviour
 				if (sampleCenterPoint[i][j].z > 0)
 				{
 					// The alpha product is zero as soon as any of the eight neighbours is
-					// transparent, which ends the growth.
+					// transparent, which ends the growth; so does a ring reaching the grid's edge.
 					while (true)
 					{
+						if (i < pixels || j < pixels || i + pixels >= step || j + pixels >= step) break;
 						Vector3 f1 = sampleCenterPoint[i][j] + Vector3.up * pixels;
 						Vector3 f2 = sampleCenterPoint[i][j] + Vector3.down * pixels;
 						Vector3 f3 = sampleCenterPoint[i][j] + Vector3.left * pixels;
@@ -163,10 +166,9 @@ public class FindCenter : MonoBehaviour
 			}
 		}));
 		Debug.Log(string.Format("{0} {1}", max.x, max.y));
-		// The flag is placed in pixels (sample index × perStepLength), but the return value stays
-		// in sample units. Example: max (100,120), perStepLength 4, width 1024 gives flag
-		// (-112,-32).
+		// The flag and the return value are in pixels (sample index × perStepLength). Example:
+		// max (100,120), perStepLength 4, width 1024 gives (-112,-32).
 		flag.GetComponent<RectTransform>().anchoredPosition = new Vector2(max.x * perStepLength - tex.width / 2, max.y * perStepLength - tex.width / 2);
-		return new Vector2(max.x - tex.width / 2, max.y - tex.width / 2);
+		return new Vector2(max.x * perStepLength - tex.width / 2, max.y * perStepLength - tex.width / 2);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,13 +13,35 @@ public class RuleTests
     }
 
     [Fact]
-    public void FindCenterGivesTheCentreOfTheOpaquePixels()
+    public async Task FindCenterGivesTheCentreOfTheOpaquePixels()
     {
         var tex = new Texture2D(4, 4);
         tex.SetPixel(0, 0, Color.white);
         tex.SetPixel(2, 0, Color.white);
+        Assert.Equal(new Vector2(-1, -2), Mask(tex).CenterPosition());
+
+        // A texture that is not square, or narrower than the sampling grid, with its origin opaque.
+        var wide = new Texture2D(4, 2);
+        wide.SetPixel(0, 0, Color.white);
+        wide.SetPixel(2, 0, Color.white);
+        Assert.Equal(new Vector2(-1, -1), Mask(wide).CenterPosition());
+        var block = new Texture2D(8, 8);
+        block.SetPixel(0, 0, Color.white);
+        for (int i = 2; i <= 4; i++)
+            for (int j = 2; j <= 4; j++)
+                block.SetPixel(i, j, Color.white);
+        var blockMask = Mask(block);
+        var deepest = Task.Run(() => blockMask.CenterPosition1());
+        Assert.Same(deepest, await Task.WhenAny(deepest, Task.Delay(5000)));
+        Assert.Equal(new Vector2(-1, -1), await deepest);
+    }
+
+    static FindCenter Mask(Texture2D tex)
+    {
         var go = new GameObject("mask");
         go.AddComponent<RawImage>().texture = tex;
-        Assert.Equal(new Vector2(-1, -2), go.AddComponent<FindCenter>().CenterPosition());
+        var center = go.AddComponent<FindCenter>();
+        center.flag = new GameObject("flag").AddComponent<RectTransform>();
+        return center;
     }
 }
