@@ -29,12 +29,12 @@ public class SVPicker : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds width×width pixels. Column j goes from white to endColor, and row i scales that from
-    /// black up to full. For example, width 256 gives steps of 1/255.
+    /// Builds one colour per texture pixel. Column j goes from white to endColor, and row i scales
+    /// that from black up to full. For example, width 256 gives steps of 1/255.
     /// </summary>
     private Color[] CalcArrayColor(Color endColor)
     {
-        float width = rect.rect.width;
+        float width = _text.width, height = _text.height;
         List<Color> colors = new List<Color>();
         List<Color> whiteToColors = new List<Color>();
         Color whiteToColor = (endColor - Color.white) / (width-1);
@@ -44,11 +44,11 @@ public class SVPicker : MonoBehaviour
             whiteToColors.Add(Color.white + whiteToColor * i);
         }
 
-        for (int i = 0; i < width; i++)
+        for (int i = 0; i < height; i++)
         {
             for (int j = 0; j < width; j++)
             {
-                curColorValue = (whiteToColors[j] - Color.black) / (width - 1);
+                curColorValue = (whiteToColors[j] - Color.black) / (height - 1);
                 var curColor = Color.black + curColorValue * i;
                 // Subtracting black from white also cancels alpha, so it is forced back to opaque.
                 curColor.a = 1;

@@ -324,5 +324,9 @@ public class JobTests
         Assert.Equal(Color.red, sv.GetPixel(sv.width - 1, sv.height - 1));
         Assert.Equal(new Vector3(54.4f, 0, 0), s.colorPicker.hueThumb.transform.localPosition);
         Assert.Contains("marker at (40.00, 40.00)", Type("drag marker 120 640 130 650"));
+        // A square laid out larger than its texture.
+        s.colorPicker.svRect.sizeDelta = new Vector2(96, 96);
+        Type("type hex 00FF00");
+        Assert.Equal(new Color(0, 1, 0), sv.GetPixel(sv.width - 1, sv.height - 1));
     }
 }
