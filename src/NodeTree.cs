@@ -1,5 +1,6 @@
 using zenmevo.follows;
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -149,7 +150,7 @@ public class NodeTree : MonoBehaviour
     /// <summary>
     /// Restores a layout written by GenerateXml. Parts are matched by GameObject name, e.g.
     /// "part_x". Parts with no element keep their state, while an element missing any child value
-    /// throws.
+    /// throws. Numbers are read in the invariant format that XElement writes.
     /// </summary>
     public void Apply( XDocument doc)
     {
@@ -163,31 +164,31 @@ public class NodeTree : MonoBehaviour
             string partName = node.transform.name;
             if (partNames.Contains(partName))
             {
-                float x = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("x").Value);
-                float y = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("y").Value);
-                float z = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("z").Value);
+                float x = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("x").Value, CultureInfo.InvariantCulture);
+                float y = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("y").Value, CultureInfo.InvariantCulture);
+                float z = float.Parse(root.Element(partName).Element("anchoredPosition3D").Element("z").Value, CultureInfo.InvariantCulture);
                 rectTr.anchoredPosition3D = new Vector3(x, y, z);
 
-                x = float.Parse(root.Element(partName).Element("sizeDelta").Element("x").Value);
-                y = float.Parse(root.Element(partName).Element("sizeDelta").Element("y").Value);
+                x = float.Parse(root.Element(partName).Element("sizeDelta").Element("x").Value, CultureInfo.InvariantCulture);
+                y = float.Parse(root.Element(partName).Element("sizeDelta").Element("y").Value, CultureInfo.InvariantCulture);
                 rectTr.sizeDelta = new Vector2(x, y);
 
-                x = float.Parse(root.Element(partName).Element("rotation").Element("x").Value);
-                y = float.Parse(root.Element(partName).Element("rotation").Element("y").Value);
-                z = float.Parse(root.Element(partName).Element("rotation").Element("z").Value);
+                x = float.Parse(root.Element(partName).Element("rotation").Element("x").Value, CultureInfo.InvariantCulture);
+                y = float.Parse(root.Element(partName).Element("rotation").Element("y").Value, CultureInfo.InvariantCulture);
+                z = float.Parse(root.Element(partName).Element("rotation").Element("z").Value, CultureInfo.InvariantCulture);
                 // Rotation goes through BeFollow.EulerAngle rather than the RectTransform, the
                 // same value GenerateXml writes.
                 node.imageBeFollow.EulerAngle = new Vector3(x, y, z) ;
 
-                x = float.Parse(root.Element(partName).Element("localScale").Element("x").Value);
-                y = float.Parse(root.Element(partName).Element("localScale").Element("y").Value);
-                z = float.Parse(root.Element(partName).Element("localScale").Element("z").Value);
+                x = float.Parse(root.Element(partName).Element("localScale").Element("x").Value, CultureInfo.InvariantCulture);
+                y = float.Parse(root.Element(partName).Element("localScale").Element("y").Value, CultureInfo.InvariantCulture);
+                z = float.Parse(root.Element(partName).Element("localScale").Element("z").Value, CultureInfo.InvariantCulture);
                 rectTr.localScale = new Vector3(x, y, z);
 
-                x = float.Parse(root.Element(partName).Element("Color").Element("r").Value);
-                y = float.Parse(root.Element(partName).Element("Color").Element("g").Value);
-                z = float.Parse(root.Element(partName).Element("Color").Element("b").Value);
-                float w = float.Parse(root.Element(partName).Element("Color").Element("a").Value);
+                x = float.Parse(root.Element(partName).Element("Color").Element("r").Value, CultureInfo.InvariantCulture);
+                y = float.Parse(root.Element(partName).Element("Color").Element("g").Value, CultureInfo.InvariantCulture);
+                z = float.Parse(root.Element(partName).Element("Color").Element("b").Value, CultureInfo.InvariantCulture);
+                float w = float.Parse(root.Element(partName).Element("Color").Element("a").Value, CultureInfo.InvariantCulture);
                 node.OriColor = new Color(x,y,z, w);
 
                 var imagePath = root.Element(partName).Element("Image").Value;

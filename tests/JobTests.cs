@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -209,7 +210,11 @@ public class JobTests
         Type("click MID", "garment vest", Edit, "pick 896 368", "click btn_upload", png, "click tog_move", "drag pattern 896 368 916 378",
             "click tog_rotate", "type rot_z 45", "click tog_scale", "type scale_y 3", "click tog_color", "type hex 0000FF", "click btn_save", "yes", xml);
         s = new Scene();
+        // The new run is on a machine whose numbers use a decimal comma.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Type("click btn_import", xml);
+        CultureInfo.CurrentCulture = culture;
         var front = Part("front");
         Assert.Equal((png, new Vector3(0, 0, 45), new Color(0, 0, 1)), (front.imageBeFollow.texPath, front.imageBeFollow.EulerAngle, front.OriColor));
         Assert.Equal((new Vector2(73.5f, -3.5f), new Vector2(4, 2), new Vector3(1, 3, 1)), (Pattern("front").anchoredPosition, Pattern("front").sizeDelta, Pattern("front").localScale));
