@@ -382,7 +382,7 @@ public class UIManager : MonoBehaviour
             tweenColor.Pause();
             var maskPart = uiEditorRoot.GetComponentsInChildren<Part>().FirstOrDefault(p => p.maskBeFollow.gameObject == partImage.gameObject);
             if (maskPart != null)
-                maskPart.GetComponent<Image>().color = oriColor;
+                maskPart.maskBeFollow.GetComponent<Graphic>().color = oriColor;
             partImage.color = oriColor;
             Debug.Log($"Save name:{partImage.transform.parent.parent.name} color:{partImage.color.ToString()}");
         }
@@ -471,6 +471,7 @@ public class UIManager : MonoBehaviour
             var part = uiEditorRoot.Find($"part_{partName}").GetComponent<Part>();
             partImage = part.maskBeFollow.GetComponent<Graphic>();
             oriColor = partImage.color;
+            tweenColor?.Kill();
             tweenColor = DOTween.Sequence();
             tweenColor.Append(partImage.DOColor(toColor, duration))
                 .Append(partImage.DOColor(oriColor, duration))

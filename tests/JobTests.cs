@@ -188,6 +188,10 @@ public class JobTests
         var xml = Path.Combine(dir, "layout.xml");
         Assert.Contains("tip=Saved", Last(Type(Edit, "click btn_save", "yes", xml)));
         Assert.Equal("jacket", XDocument.Load(xml).Root.Element("Clothes").Value);
+        // Again while the part under the pointer flashes.
+        var hovered = Path.Combine(dir, "hovered.xml");
+        Type("wait 1", "mouse 128 384", "wait 0.1", "click btn_save", "yes", hovered);
+        Assert.True(File.Exists(hovered));
     }
 
     [Fact]
