@@ -13,8 +13,7 @@ public class AssetBundleLoader : MonoBehaviour
     }
     static AssetBundleLoader()
     {
-        // Created with new rather than attached to a GameObject, so it receives no Unity
-        // callbacks.
-        instance = new AssetBundleLoader();
+        // A component lives on a GameObject; one made with new would count as null.
+        instance = new GameObject(nameof(AssetBundleLoader)).AddComponent<AssetBundleLoader>();
     }
 }
