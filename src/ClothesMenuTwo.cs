@@ -27,12 +27,14 @@ public class ClothesMenuTwo : MonoBehaviour
     public GameObject itemTemplate;
     public GridLayoutGroup layout;
     Action<string, string> clothesSelect;
+    Action<string, string> onItemClick;
     private void Awake()
     {
         editBtn.gameObject.SetActive(false);
-        // Subscribed once per instance. Every cached item whose ResourcePath contains the clicked
-        // name is highlighted; it is a substring test, so a name contained in another marks both.
-        EventCenter.MenuTwoItemClick += (part, clothes) =>
+        // Subscribed once per instance until it is destroyed. Every cached item whose ResourcePath
+        // contains the clicked name is highlighted; it is a substring test, so a name contained in
+        // another marks both.
+        EventCenter.MenuTwoItemClick += onItemClick = (part, clothes) =>
         {
             if (clothesSelect != null)
             { 
@@ -44,6 +46,10 @@ public class ClothesMenuTwo : MonoBehaviour
 
         // The template itself is slot 0 of the pool and is reused before any clone is made.
         itemCache.Add(itemTemplate.GetComponent<MenuTwoItem>());
+    }
+    private void OnDestroy()
+    {
+        EventCenter.MenuTwoItemClick -= onItemClick;
     }
     /// <summary>
     /// Pooled items are reused in order; the pool only grows and never shrinks.

@@ -27,7 +27,7 @@ public class DragEvent : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDra
         if (enable&&eventData!=null)
         {
             // Move is raised after every drag step, so listeners always see the updated position.
-            transform.position =eventData.position;
+            transform.position = new Vector3(eventData.position.x, eventData.position.y, transform.position.z);
             transform.position+=offset;
             EventCenter.Move();
         }

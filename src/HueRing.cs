@@ -24,8 +24,8 @@ public class HueRing : MonoBehaviour
         RawImage rawImage = transform.GetComponent<RawImage>();
         Image uiImage = transform.GetComponent<Image>();
         _text = (rawImage?.texture) as Texture2D;
-        _text = _text ?? uiImage?.sprite.texture;
-        _text.GetPixels();
+        _text = _text ?? uiImage?.sprite?.texture;
+        _text?.GetPixels();
         int index = 0;
         if (_text)
         {

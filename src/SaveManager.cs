@@ -27,6 +27,7 @@ public class SaveManager
             outPutRT.Apply();
 
             byte[] imageBytes = outPutRT.EncodeToPNG();
+            Object.Destroy(outPutRT);
 
             // Path.Combine with a single element returns it unchanged.
             File.WriteAllBytes(Path.Combine(new[] { path }), imageBytes);

@@ -37,6 +37,7 @@ public class UIPopPanel : MonoBehaviour
         root.SetActive(true);
         tips.text = msg != "" ? msg : this.msg;
         No.gameObject.SetActive(popType != PopType.SaveCancel);
+        Cancel.gameObject.SetActive(popType != PopType.SaveNo);
     }
 
     public void OnComfirm()
