@@ -79,8 +79,8 @@ public class NodeTree : MonoBehaviour
             BeFollow maskBeF = Attach<BeFollow>(big_maskRoot);
             // This child is the movable pattern. Its BeFollow is what Apply, GenerateXml and
             // ResetPartXToOriginal read and write.
-            Transform big_alphaMaskRoot__ = Attach<MyDrag>(CreateImage(big_maskRoot, Common.Instance.AlphaTex, width, height, "Image").transform).transform;
-            BeFollow alphaBeF_ = Attach<BeFollow>(big_alphaMaskRoot__);
+            Transform big_alphaMaskRoot = Attach<MyDrag>(CreateImage(big_maskRoot, Common.Instance.AlphaTex, width, height, "Image").transform).transform;
+            BeFollow alphaBeF = Attach<BeFollow>(big_alphaMaskRoot);
 
             Image innerUi = CreateImage(big_maskRoot, _texPaths[i], width, height, "InnerLine");
             innerUi.raycastTarget = false;
@@ -100,15 +100,13 @@ public class NodeTree : MonoBehaviour
             pui.rtInnerLine = innerUi.gameObject;
             innerUi.gameObject.SetActive(false);
 
-            BeFollow alphaBeF2 = alphaBeF_;
-
             pui.maskBeFollow = maskBeF;
-            pui.imageBeFollow = alphaBeF2;
+            pui.imageBeFollow = alphaBeF;
 
             // Links each UI BeFollow to its RT Follow both ways. The mask mirrors only colour, and
             // the pattern mirrors only its transform.
-            alphaFollow.beFollow = alphaBeF2;
-            alphaBeF2.follow = alphaFollow;
+            alphaFollow.beFollow = alphaBeF;
+            alphaBeF.follow = alphaFollow;
 
             rtFollow.beFollow = maskBeF;
             maskBeF.follow = rtFollow;
@@ -116,8 +114,8 @@ public class NodeTree : MonoBehaviour
             alphaFollow.followType = FollowType.Trans;
             // texPath and oriTexPath start equal, so Part.Changed stays false until the pattern is
             // swapped.
-            alphaBeF2.texPath = Common.Instance.AlphaTex;
-            alphaBeF2.oriTexPath = Common.Instance.AlphaTex;
+            alphaBeF.texPath = Common.Instance.AlphaTex;
+            alphaBeF.oriTexPath = Common.Instance.AlphaTex;
             i += 1;
         });
 
