@@ -110,7 +110,7 @@ public class ColorPicker : MonoBehaviour, IDragHandler, IPointerDownHandler, IPo
             SetHueThumbPos(GetHueFromClickPos(pos));
 
         }
-        else if(IsInSVTriangle(pos))
+        else if(IsInSVRect(pos))
         {
             curType = EditType.Sature;
 
@@ -126,7 +126,7 @@ public class ColorPicker : MonoBehaviour, IDragHandler, IPointerDownHandler, IPo
     }
    
 
-    private bool IsInSVTriangle(Vector3 clickPos)
+    private bool IsInSVRect(Vector3 clickPos)
     {
         float halfWidth = svRect.rect.width / 2;
         float halfHeight = svRect.rect.height / 2;
@@ -169,8 +169,8 @@ public class ColorPicker : MonoBehaviour, IDragHandler, IPointerDownHandler, IPo
         // Scales the ellipse to a unit circle. With RingLen 0.3, the ring is the band of radius
         // 0.7..1.
         Vector2 point = new Vector2(center.x *2/ hueRect.rect.width,center.y*2/ hueRect.rect.height);
-        float angle = point.magnitude;
-        return angle >= (1-RingLen) && angle <= 1;
+        float radius = point.magnitude;
+        return radius >= (1-RingLen) && radius <= 1;
     }
 
     private float GetHueFromClickPos(Vector3 clickPos)

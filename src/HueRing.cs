@@ -13,7 +13,7 @@ public class HueRing : MonoBehaviour
 
     RectTransform hueRect;
 
-    Texture2D _text;
+    Texture2D _texture;
 
     float RingLen = 0.3f;
     // Use this for initialization
@@ -23,13 +23,11 @@ public class HueRing : MonoBehaviour
         hueRect = transform.GetComponent<RectTransform>();
         RawImage rawImage = transform.GetComponent<RawImage>();
         Image uiImage = transform.GetComponent<Image>();
-        _text = (rawImage?.texture) as Texture2D;
-        _text = _text ?? uiImage?.sprite?.texture;
-        _text?.GetPixels();
-        int index = 0;
-        if (_text)
+        _texture = (rawImage?.texture) as Texture2D;
+        _texture = _texture ?? uiImage?.sprite?.texture;
+        _texture?.GetPixels();
+        if (_texture)
         {
-            Color black = new Color(0, 0, 0, 0);
             float h;
             float s;
             float v;
@@ -42,44 +40,42 @@ public class HueRing : MonoBehaviour
             // Pixel offsets from the centre are tested against the rect's size. The painted ring
             // only matches the picker's hit test when the texture's pixel size equals the rect
             // size.
-            Vector3 center = new Vector3(_text.width / 2, _text.height / 2);
+            Vector3 center = new Vector3(_texture.width / 2, _texture.height / 2);
             var moveToTarget = Matrix4x4.Translate(Vector3.zero - center);
 
-            for (int j = 0; j < _text.height; ++j)
+            for (int j = 0; j < _texture.height; ++j)
             {
                 // Rows at or below the centre use |θ - 360|. For example, straight down gives 270,
                 // which is hue 0.75, matching GetHueFromClickPos.
-                angle = j <= _text.height / 2 ? 360 : 0;
-                for (int i = 0; i < _text.width; ++i)
+                angle = j <= _texture.height / 2 ? 360 : 0;
+                for (int i = 0; i < _texture.width; ++i)
                 {
                     Vector3 point = moveToTarget.MultiplyPoint(new Vector3(i, j));
                     if(!IsInHueRing(point))
                     {
                         // Pixels outside the ring are transparent. Colours are added bottom row
                         // first, which is the order SetPixels expects.
-                        colors.Add(black);
+                        colors.Add(Color.clear);
                     }
                     else
                     {
                         float angleOffset = Mathf.Acos(Vector3.Dot(point.normalized, Vector3.right)) * 180 / Mathf.PI;
-                        angleOffset = Mathf.Abs(angleOffset = angleOffset - angle);
+                        angleOffset = Mathf.Abs(angleOffset - angle);
                         Color curColor = Color.HSVToRGB((h+ angleOffset) / 360, s, v);
                         colors.Add(curColor);
                     }
-                    index++;
                 }
             }
-            _text.SetPixels(colors.ToArray());
-            _text.Apply();
+            _texture.SetPixels(colors.ToArray());
+            _texture.Apply();
         }
     }
 
     private bool IsInHueRing(Vector3 pointPos)
     {
-        Vector3 pos = pointPos;
-        Vector2 center = new Vector2(pos.x, pos.y) - hueRect.rect.center;
+        Vector2 center = new Vector2(pointPos.x, pointPos.y) - hueRect.rect.center;
         Vector2 point = new Vector2(center.x * 2 / hueRect.rect.width, center.y * 2 / hueRect.rect.height);
-        float angle = point.magnitude;
-        return angle >= (1 - RingLen) && angle <= 1;
+        float radius = point.magnitude;
+        return radius >= (1 - RingLen) && radius <= 1;
     }
 }

@@ -8,7 +8,7 @@ public class SVPicker : MonoBehaviour
     // Use this for initialization
 
     RectTransform rect;
-    Texture2D _text;
+    Texture2D _texture;
     /// <summary>
     /// Runs in Awake so the texture is ready before ColorPicker first repaints it.
     /// </summary>
@@ -17,15 +17,15 @@ public class SVPicker : MonoBehaviour
         rect = transform.GetComponent<RectTransform>();
         RawImage rawImage = transform.GetComponent<RawImage>();
         Image uiImage = transform.GetComponent<Image>();
-        _text = (rawImage?.texture) as Texture2D;
-        _text = _text ?? uiImage?.sprite.texture; 
+        _texture = (rawImage?.texture) as Texture2D;
+        _texture = _texture ?? uiImage?.sprite.texture; 
     }
 
     public void OnColorChanged(Color c)
     {
         // SetPixels needs exactly as many colours as the texture has pixels.
-        _text.SetPixels(CalcArrayColor(c));
-        _text.Apply();
+        _texture.SetPixels(CalcArrayColor(c));
+        _texture.Apply();
     }
 
     /// <summary>
@@ -34,7 +34,7 @@ public class SVPicker : MonoBehaviour
     /// </summary>
     private Color[] CalcArrayColor(Color endColor)
     {
-        float width = _text.width, height = _text.height;
+        float width = _texture.width, height = _texture.height;
         List<Color> colors = new List<Color>();
         List<Color> whiteToColors = new List<Color>();
         Color whiteToColor = (endColor - Color.white) / (width-1);
