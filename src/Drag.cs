@@ -32,7 +32,7 @@ public class Drag : MonoBehaviour, IBeginDragHandler, IEndDragHandler, IDragHand
         };
         // Keeps the starting angles so each drag turns relative to the start instead of
         // accumulating.
-        oriDegrees = childs.ToList().Select((t, v) => t.localRotation.eulerAngles).ToList();
+        oriDegrees = childs.Select(t => t.localRotation.eulerAngles).ToList();
 
     }
 

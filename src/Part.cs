@@ -39,7 +39,7 @@ public class Part : MonoBehaviour
 
     private void Start()
     {
-        EventCenter.PassClick += PassClock;
+        EventCenter.PassClick += PassClick;
     }
 
 
@@ -48,7 +48,7 @@ public class Part : MonoBehaviour
     /// 1024-wide rect over a 512-pixel texture, local x 100 maps to 100/2 + 256 = 306. This assumes
     /// a centred pivot and a readable texture.
     /// </summary>
-    private void PassClock(PointerEventData eventData)
+    private void PassClick(PointerEventData eventData)
     {
         Vector2 localPos = Vector2.zero;
         RectTransform rect = maskBeFollow.GetComponent<RectTransform>();
@@ -68,7 +68,7 @@ public class Part : MonoBehaviour
 
     private void OnDestroy()
     {
-        EventCenter.PassClick -= PassClock;
+        EventCenter.PassClick -= PassClick;
     }
 
     /// <summary>

@@ -150,8 +150,8 @@ public class UIManager : MonoBehaviour
         });
 
         //默认显示一件上装
-        string _curPart = li.FindAll(md => md.Tag == 1)[0].ResourcePath.Split('/')[2];
-        EventCenter.MenuTwoItemClick.Invoke("UP", _curPart);
+        string _curClothes = li.FindAll(md => md.Tag == 1)[0].ResourcePath.Split('/')[2];
+        EventCenter.MenuTwoItemClick.Invoke("UP", _curClothes);
     }
 
     static bool isQuit = true;
@@ -255,9 +255,9 @@ public class UIManager : MonoBehaviour
         {
             if (curSelectPart != null && curSelectPartName != "")
             {
-                uiEditorRoot.GetComponentsInChildren<Part>().Select((f, t) => f.imageBeFollow.transform).ToList().ForEach(
-                    (part) => {
-                        part.GetComponent<MyDrag>().Enabled = Equals(part.parent.parent.name, "part_" + curSelectPartName);
+                uiEditorRoot.GetComponentsInChildren<Part>().Select(f => f.imageBeFollow.transform).ToList().ForEach(
+                    (image) => {
+                        image.GetComponent<MyDrag>().Enabled = Equals(image.parent.parent.name, "part_" + curSelectPartName);
                     });
             }
             else
@@ -268,9 +268,9 @@ public class UIManager : MonoBehaviour
         }
         else
         {
-            uiEditorRoot.GetComponentsInChildren<Part>().Select((f, t) => f.imageBeFollow.transform).ToList().ForEach(
-                    (part) => {
-                        part.GetComponent<MyDrag>().Enabled = false;
+            uiEditorRoot.GetComponentsInChildren<Part>().Select(f => f.imageBeFollow.transform).ToList().ForEach(
+                    (image) => {
+                        image.GetComponent<MyDrag>().Enabled = false;
                     });
         }
     }
