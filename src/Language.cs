@@ -16,9 +16,7 @@ public class Language
         dic = new Dictionary<string, string>();
         foreach (var item in json[0])
         {
-            string key1 = item.Key;
-            string value1 = item.Value.Value;
-            dic.Add(key1, value1);
+            dic.Add(item.Key, item.Value.Value);
         }
     }
     public static string GetTips(string key)

@@ -29,8 +29,7 @@ public class SaveManager
             byte[] imageBytes = outPutRT.EncodeToPNG();
             Object.Destroy(outPutRT);
 
-            // Path.Combine with a single element returns it unchanged.
-            File.WriteAllBytes(Path.Combine(new[] { path }), imageBytes);
+            File.WriteAllBytes(path, imageBytes);
 
             return true;
         }
