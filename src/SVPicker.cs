@@ -7,14 +7,12 @@ public class SVPicker : MonoBehaviour
     List<Color> colors = new List<Color>(); 
     // Use this for initialization
 
-    RectTransform rect;
     Texture2D _texture;
     /// <summary>
     /// Runs in Awake so the texture is ready before ColorPicker first repaints it.
     /// </summary>
     void Awake ()
     {
-        rect = transform.GetComponent<RectTransform>();
         RawImage rawImage = transform.GetComponent<RawImage>();
         Image uiImage = transform.GetComponent<Image>();
         _texture = (rawImage?.texture) as Texture2D;
