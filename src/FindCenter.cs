@@ -168,7 +168,8 @@ public class FindCenter : MonoBehaviour
 		Debug.Log(string.Format("{0} {1}", max.x, max.y));
 		// The flag and the return value are in pixels (sample index × perStepLength). Example:
 		// max (100,120), perStepLength 4, width 1024 gives (-112,-32).
-		flag.GetComponent<RectTransform>().anchoredPosition = new Vector2(max.x * perStepLength - tex.width / 2, max.y * perStepLength - tex.width / 2);
-		return new Vector2(max.x * perStepLength - tex.width / 2, max.y * perStepLength - tex.width / 2);
+		Vector2 center = new Vector2(max.x * perStepLength - tex.width / 2, max.y * perStepLength - tex.width / 2);
+		flag.GetComponent<RectTransform>().anchoredPosition = center;
+		return center;
 	}
 }
